@@ -151,6 +151,18 @@ namespace Ubersleep.Droid {
 			bool isReset = (sender as Button).Id == Resource.Id.btn_cancel;
 			switch (UbersleepApp.State) {
 				case UbersleepApp.AppState.Startup:
+					if (isReset) {
+						ui.Time = TimeSpan.Zero;
+					}
+					if (!isStart && !isReset) {
+						// A gap of more than five seconds since the last digit starts a fresh
+						// entry instead of appending to the old one.
+						if (lastDigitEntered == null || (DateTime.Now - lastDigitEntered).Value > TimeSpan.FromSeconds(5)) {
+							ui.Time = TimeSpan.Zero;
+						}
+						ui.AddTimeDigit((sender as Button).Text[0]);
+						lastDigitEntered = DateTime.Now;
+					}
 					TimeSpan nap;
 					if (UbersleepApp.Mode == UbersleepApp.AppMode.Duration) {
 						nap = ui.Time;
@@ -179,18 +191,6 @@ namespace Ubersleep.Droid {
 					if (isStart && UbersleepApp.CurrentNap != null && UbersleepApp.CurrentNap.Duration > TimeSpan.Zero) {
 						History.AddNap(currentNap);
 						UbersleepApp.State = UbersleepApp.AppState.Countdown;
-					}
-					if (isReset) {
-						ui.Time = TimeSpan.Zero;
-					}
-					if (!isStart && !isReset) {
-						// A gap of more than five seconds since the last digit starts a fresh
-						// entry instead of appending to the old one.
-						if (lastDigitEntered == null || (DateTime.Now - lastDigitEntered).Value > TimeSpan.FromSeconds(5)) {
-							ui.Time = TimeSpan.Zero;
-						}
-						ui.AddTimeDigit((sender as Button).Text[0]);
-						lastDigitEntered = DateTime.Now;
 					}
 					if (UbersleepApp.Mode == UbersleepApp.AppMode.Duration) {
 						TimerInfo.Text = "Wakeup at " + UbersleepApp.CurrentNap.End.ToString("hh\\:mm");

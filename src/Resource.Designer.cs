@@ -64,13 +64,21 @@ namespace Ubersleep.Droid {
 		
 		public class Color {
 			
+			public const int backgroundClock = 2130903044;
+			
+			public const int backgroundDuration = 2130903045;
+			
 			public const int clock = 2130903040;
 			
 			public const int darkgray = 2130903041;
 			
+			public const int pastel_blue = 2130903046;
+			
 			public const int timer = 2130903042;
 			
 			public const int white = 2130903043;
+			
+			public const int white20 = 2130903047;
 			
 			static Color() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -134,6 +142,8 @@ namespace Ubersleep.Droid {
 			
 			public const int alarm_notification = 2131034112;
 			
+			public const int bell = 2131034116;
+			
 			public const int button = 2131034113;
 			
 			public const int icon = 2131034114;
@@ -155,6 +165,14 @@ namespace Ubersleep.Droid {
 			public const int alarm_area = 2131099649;
 			
 			public const int alternative = 2131099650;
+			
+			public const int btn_cancel = 2131099684;
+			
+			public const int btn_start = 2131099685;
+			
+			public const int btn_try_another_challenge = 2131099686;
+			
+			public const int btnSettings = 2131099687;
 			
 			public const int button_0 = 2131099651;
 			
@@ -186,6 +204,8 @@ namespace Ubersleep.Droid {
 			
 			public const int challenge = 2131099665;
 			
+			public const int content = 2131099688;
+			
 			public const int countdown = 2131099666;
 			
 			public const int countdown_area = 2131099667;
@@ -196,15 +216,29 @@ namespace Ubersleep.Droid {
 			
 			public const int countdown_element_seconds = 2131099670;
 			
+			public const int countdown_info_text = 2131099689;
+			
+			public const int countdownLayout = 2131099690;
+			
 			public const int history_area = 2131099671;
+			
+			public const int historyLayout = 2131099691;
 			
 			public const int main_container = 2131099672;
 			
+			public const int main_ui = 2131099692;
+			
 			public const int message = 2131099673;
+			
+			public const int mode_toggle = 2131099693;
 			
 			public const int number_pad = 2131099674;
 			
+			public const int numpadLayout = 2131099694;
+			
 			public const int snooze_area = 2131099675;
+			
+			public const int snoozeLayout = 2131099695;
 			
 			public const int timer = 2131099676;
 			
@@ -216,11 +250,19 @@ namespace Ubersleep.Droid {
 			
 			public const int timer_info = 2131099680;
 			
+			public const int timer_unit = 2131099696;
+			
+			public const int timer_value = 2131099697;
+			
+			public const int timerLayout = 2131099698;
+			
 			public const int title = 2131099681;
 			
 			public const int unitTextView = 2131099682;
 			
 			public const int valueTextView = 2131099683;
+			
+			public const int wakeupLayout = 2131099699;
 			
 			static Id() {
 				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
@@ -232,9 +274,15 @@ namespace Ubersleep.Droid {
 		
 		public class Layout {
 			
+			public const int activity_main = 2131165196;
+			
+			public const int activity_wakeup = 2131165197;
+			
 			public const int Button = 2131165184;
 			
 			public const int Challenge = 2131165185;
+			
+			public const int Challenge_Layout = 2131165198;
 			
 			public const int Countdown = 2131165186;
 			
@@ -271,6 +319,8 @@ namespace Ubersleep.Droid {
 			public const int ga_trackingId = 2131230722;
 			
 			public const int library_name = 2131230723;
+			
+			public const int move_challenge_notification = 2131230724;
 			
 			public const int MoveChallengeIsActive = 2131230721;
 			

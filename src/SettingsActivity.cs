@@ -13,13 +13,24 @@ using Ubersleep.Droid;
 namespace Ubersleep.Droid {
 	[Activity(Label = "Settings", Theme = "@android:style/Theme.Holo.Light", ParentActivity = typeof(MainActivity), ScreenOrientation = ScreenOrientation.Portrait)]
 	[MetaData("android.support.PARENT_ACTIVITY", Value = "com.ubersleepapp.free")]
-	public class SettingsActivity : PreferenceActivity {
+	public class SettingsActivity : PreferenceActivity, ISharedPreferencesOnSharedPreferenceChangeListener {
+
+		protected override void OnCreate(Bundle bundle) {
+			base.OnCreate(bundle);
+			AddPreferencesFromResource(Resource.Xml.settings);
+		}
 
 		protected override void OnResume() {
 			base.OnResume();
+			PreferenceManager.GetDefaultSharedPreferences(this).RegisterOnSharedPreferenceChangeListener(this);
 			EditTextPreference et = FindPreference("snooze_duration") as EditTextPreference;
 			// The stored value is a string, and "1" is shown when nothing has been saved.
 			et.Summary = PreferenceManager.GetDefaultSharedPreferences(this).GetString("snooze_duration", "1") + " min";
+		}
+
+		protected override void OnPause() {
+			PreferenceManager.GetDefaultSharedPreferences(this).UnregisterOnSharedPreferenceChangeListener(this);
+			base.OnPause();
 		}
 
 		public void OnSharedPreferenceChanged(ISharedPreferences sharedPreferences, string key) {

@@ -1,0 +1,106 @@
+using System;
+using System.Linq;
+using Android.Bluetooth;
+using Android.Media;
+using Android.Preferences;
+using Ubersleep.Droid;
+using Xunit;
+
+namespace Ubersleep.Tests
+{
+	public class NapTests
+	{
+		[Fact]
+		public void StartNap_CountsDownWithAlarmSetAndPhoneSilenced()
+		{
+			using var phone = new Phone();
+			phone.Click("btn_start");
+			Assert.Equal(UbersleepApp.AppState.Startup, UbersleepApp.State);
+			Assert.Empty(History.Naps);
+
+			var screen = phone.Click("button_2", "button_0", "btn_start");
+			var end = DateTime.Now.AddMinutes(20);
+			Assert.Equal(UbersleepApp.AppState.Countdown, UbersleepApp.State);
+			Assert.Contains("countdown_element_minutes: 20 M\n", screen);
+			Assert.Contains("Cancel\n", screen);
+			Assert.Contains("Rise\n", screen);
+			Assert.DoesNotContain("numpadLayout", screen);
+			Assert.Contains($"-- alarm at {end:HH:mm}", screen);
+			Assert.Contains("ringer Silent | bluetooth off", screen);
+			Assert.Contains("-- notification 666: Alarm is set\n", screen);
+			Assert.Equal(TimeSpan.FromMinutes(20), Assert.Single(History.Naps).Duration);
+
+			phone.Host.Wait(1.5);
+			Assert.Contains("countdown_element_minutes: 19 M\n", phone.Click("mode_toggle"));
+			Assert.Equal(UbersleepApp.AppMode.Duration, UbersleepApp.Mode);
+		}
+
+		[Fact]
+		public void RiseKeepsTheElapsedNap_CancelErasesIt_BothRestoreThePhone()
+		{
+			using var phone = new Phone();
+			phone.Click("button_2", "button_0", "btn_start");
+			phone.Host.Wait(2);
+			var screen = phone.Click("btn_start");
+			Assert.Contains("numpadLayout", screen);
+			Assert.Contains("ringer Normal | bluetooth on\n", screen);
+			Assert.DoesNotContain("notification", screen);
+			Assert.InRange(Assert.Single(History.Naps).Duration.TotalSeconds, 1, 4);
+
+			phone.Click("btn_start");
+			Assert.Equal(2, History.Naps.Count());
+			screen = phone.Click("btn_cancel");
+			Assert.Contains("numpadLayout", screen);
+			Assert.Contains("ringer Normal | bluetooth on\n", screen);
+			Assert.Single(History.Naps);
+		}
+
+		[Fact]
+		public void ClockModeNap_RoundsPartMinuteUpAndWrapsToTomorrow()
+		{
+			using var phone = new Phone();
+			var wakeup = DateTime.Now.AddMinutes(-50);
+			phone.Click("mode_toggle", "btn_cancel");
+			phone.Click(wakeup.ToString("HHmm").Select(d => "button_" + d).ToArray());
+			phone.Click("btn_start");
+			Assert.Equal(TimeSpan.FromMinutes(24 * 60 - 50), UbersleepApp.CurrentNap.Duration);
+		}
+
+		[Fact]
+		public void Restore_LeavesWhatTheUserChangedOrDidNotLetTheAppTouch()
+		{
+			using var phone = new Phone();
+			phone.Host.Run(() => BluetoothAdapter.DefaultAdapter.Disable());
+			phone.Click("button_5", "btn_start");
+			phone.Host.Run(() => AudioManager.FromContext(UbersleepApp.Instance).RingerMode = RingerMode.Vibrate);
+			Assert.Contains("ringer Vibrate | bluetooth off\n", phone.Click("btn_start"));
+
+			phone.Host.Run(() =>
+			{
+				BluetoothAdapter.DefaultAdapter.Enable();
+				PreferenceManager.GetDefaultSharedPreferences(UbersleepApp.Instance).Edit().PutBoolean("silentmode_checkbox", false).PutBoolean("bluetooth_checkbox", false).Commit();
+			});
+			Assert.Contains("-- alarm at", phone.Click("btn_start"));
+			Assert.Contains("ringer Vibrate | bluetooth on\n", phone.Screen);
+		}
+
+		[Fact]
+		public void Restart_KeepsModeStateNapHistoryAndSettings()
+		{
+			var first = new Phone();
+			first.Set("snooze_duration", "4");
+			first.Click("mode_toggle", "btn_cancel", "button_2", "button_3", "button_5", "button_9", "btn_start");
+			var end = UbersleepApp.CurrentNap.End;
+			first.Host.Stop();
+
+			using var second = new Phone(first.Folder);
+			var screen = second.Screen;
+			Assert.Equal(UbersleepApp.AppState.Countdown, UbersleepApp.State);
+			Assert.Contains("countdownLayout", screen);
+			Assert.Contains("mode_toggle: timer\n", screen);
+			Assert.Equal(end, UbersleepApp.CurrentNap.End);
+			Assert.Equal(end, Assert.Single(History.Naps).End);
+			Assert.Equal(TimeSpan.FromMinutes(4), UbersleepApp.SnoozeDuration);
+		}
+	}
+}
