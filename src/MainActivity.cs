@@ -193,7 +193,7 @@ namespace Ubersleep.Droid {
 						UbersleepApp.State = UbersleepApp.AppState.Countdown;
 					}
 					if (UbersleepApp.Mode == UbersleepApp.AppMode.Duration) {
-						TimerInfo.Text = "Wakeup at " + UbersleepApp.CurrentNap.End.ToString("hh\\:mm");
+						TimerInfo.Text = "Wakeup at " + UbersleepApp.CurrentNap.End.ToString("HH\\:mm");
 					}
 					else {
 						TimerInfo.Text = "Wakeup in " + UbersleepApp.CurrentNap.Duration.ToString("hh\\:mm");

@@ -31,10 +31,13 @@ namespace Ubersleep.Tests
 			var screen = phone.Click("button_1", "button_2", "button_3");
 			Assert.Contains("timer_element_hours: 01 H\n", screen);
 			Assert.Contains("timer_element_minutes: 23 M\n", screen);
-			Assert.Contains("countdown_info_text: Wakeup at " + DateTime.Now.AddMinutes(83).ToString("hh\\:mm"), screen);
+			Assert.Contains("countdown_info_text: Wakeup at " + DateTime.Now.AddMinutes(83).ToString("HH\\:mm"), screen);
 			screen = phone.Click("btn_cancel");
 			Assert.Contains("timer_element_hours: 00 H\n", screen);
 			Assert.Contains("timer_element_minutes: 00 M\n", screen);
+			var hours = (38 - DateTime.Now.Hour) % 24;
+			screen = phone.Click("button_" + hours / 10, "button_" + hours % 10, "button_0", "button_0");
+			Assert.Contains("countdown_info_text: Wakeup at 14:", screen);
 		}
 
 		[Fact]
