@@ -43,6 +43,15 @@ namespace Ubersleep.Droid
 			mode = storage.Get("mode", AppMode.Duration);
 			state = storage.Get("state", AppState.Startup);
 			currentNap = storage.Get("nap", new Nap(DateTime.Now, TimeSpan.Zero));
+			// Alarms and challenges do not outlive the app: a restored state gets them again.
+			if (state == AppState.Countdown)
+			{
+				Alarm.Set(CurrentNap.End - DateTime.Now, GetString(Resource.String.AlarmIsSet));
+			}
+			else if (state != AppState.Startup)
+			{
+				Enter(state);
+			}
 		}
 
 		public static AppMode Mode

@@ -99,8 +99,26 @@ namespace Ubersleep.Tests
 			Assert.Contains("countdownLayout", screen);
 			Assert.Contains("mode_toggle: timer\n", screen);
 			Assert.Equal(end, UbersleepApp.CurrentNap.End);
+			Assert.Contains($"-- alarm at {end:HH:mm:ss}", screen);
 			Assert.Equal(end, Assert.Single(History.Naps).End);
 			Assert.Equal(TimeSpan.FromMinutes(4), UbersleepApp.SnoozeDuration);
+		}
+
+		[Fact]
+		public void Restart_DuringSnoozeStartsItsChallengeAgain()
+		{
+			var first = new Phone(minutesAsSeconds: true);
+			first.Set("wakeup_challenge", "NoChallenge");
+			first.Set("snooze_challenge", "PressChallenge");
+			first.Set("snooze_duration", "60");
+			first.Ring();
+			first.Host.Stop();
+
+			using var second = new Phone(first.Folder, true);
+			var screen = second.Screen;
+			Assert.Equal(UbersleepApp.AppState.Snooze, UbersleepApp.State);
+			Assert.Contains("content: Press 5 seconds to stop\n", screen);
+			Assert.Contains("-- alarm at", screen);
 		}
 	}
 }
