@@ -26,9 +26,11 @@ while ((line = Console.ReadLine()) != null)
 		case "tap":
 			host.Gesture(words[0] == "swipe");
 			break;
-		case "sensor" when words.Length == 3 && words[2].Split(' ').Length == 2:
-			var values = Array.ConvertAll((argument + " " + words[2]).Split(' '), v => float.Parse(v, CultureInfo.InvariantCulture));
-			host.Sensor(values[0], values[1], values[2]);
+		case "sensor" when words.Length == 3 && words[2].Split(' ') is var yz && yz.Length == 2
+			&& float.TryParse(argument, NumberStyles.Float, CultureInfo.InvariantCulture, out var x)
+			&& float.TryParse(yz[0], NumberStyles.Float, CultureInfo.InvariantCulture, out var y)
+			&& float.TryParse(yz[1], NumberStyles.Float, CultureInfo.InvariantCulture, out var z):
+			host.Sensor(x, y, z);
 			break;
 		case "pref" when argument != null:
 			error = host.Pref(argument, words.Length > 2 ? words[2] : "");
