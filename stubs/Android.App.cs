@@ -40,8 +40,7 @@ namespace Android.App
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class MetaDataAttribute : Attribute
 	{
-		public MetaDataAttribute(string name) { Name = name; }
-		public string Name { get; }
+		public MetaDataAttribute(string name) { }
 		public string Value { get; set; }
 	}
 
@@ -51,7 +50,6 @@ namespace Android.App
 
 	public class Application : Context
 	{
-		public Application() { }
 		protected Application(IntPtr javaReference, JniHandleOwnership transfer) { }
 
 		public static Context Context { get; internal set; }
@@ -110,7 +108,7 @@ namespace Android.App
 	}
 
 	[Flags]
-	public enum PendingIntentFlags { CancelCurrent = 0x10000000, UpdateCurrent = 0x8000000 }
+	public enum PendingIntentFlags { CancelCurrent = 0x10000000 }
 
 	/// <summary>Equal when of the same kind, request code and target class, as Android matches them.</summary>
 	public class PendingIntent : Java.Lang.Object
@@ -177,17 +175,15 @@ namespace Android.App
 			public AlarmClockInfo(long triggerTime, PendingIntent showIntent)
 			{
 				TriggerTime = triggerTime;
-				ShowIntent = showIntent;
 			}
 
 			public long TriggerTime { get; }
-			public PendingIntent ShowIntent { get; }
 		}
 	}
 
 	public class Notification : Java.Lang.Object
 	{
-		internal string Title, Text;
+		internal string Text;
 
 		public Notification(int icon, string tickerText)
 		{
@@ -196,7 +192,6 @@ namespace Android.App
 
 		public void SetLatestEventInfo(Context context, string contentTitle, string contentText, PendingIntent contentIntent)
 		{
-			Title = contentTitle;
 			Text = contentText;
 		}
 
@@ -206,7 +201,7 @@ namespace Android.App
 
 			public Builder(Context context, string channelId) { }
 
-			public Builder SetContentTitle(string title) { notification.Title = title; return this; }
+			public Builder SetContentTitle(string title) => this;
 			public Builder SetContentText(string text) { notification.Text = text; return this; }
 			public Builder SetSmallIcon(int icon) => this;
 			public Builder SetContentIntent(PendingIntent intent) => this;
@@ -219,23 +214,16 @@ namespace Android.App
 
 	public class NotificationChannel : Java.Lang.Object
 	{
-		public NotificationChannel(string id, string name, NotificationImportance importance)
-		{
-			Id = id;
-		}
-
-		public string Id { get; }
+		public NotificationChannel(string id, string name, NotificationImportance importance) { }
 	}
 
 	public class NotificationManager : Java.Lang.Object
 	{
-		internal readonly Dictionary<string, NotificationChannel> Channels = new Dictionary<string, NotificationChannel>();
-
 		public static NotificationManager FromContext(Context context) => Host.Current.NotificationManager;
 
 		public bool IsNotificationPolicyAccessGranted => true;
 
-		public void CreateNotificationChannel(NotificationChannel channel) => Channels[channel.Id] = channel;
+		public void CreateNotificationChannel(NotificationChannel channel) { }
 
 		public void Notify(int id, Notification notification)
 		{

@@ -69,13 +69,8 @@ namespace Android.Content
 		}
 
 		public string Action { get; }
-		public ActivityFlags Flags { get; private set; }
 
-		public Intent AddFlags(ActivityFlags flags)
-		{
-			Flags |= flags;
-			return this;
-		}
+		public Intent AddFlags(ActivityFlags flags) => this;
 	}
 
 	public interface ISharedPreferencesOnSharedPreferenceChangeListener

@@ -18,7 +18,6 @@ namespace Android.Graphics
 
 		public static Color White => new Color(-1);
 		public static Color Rgb(int red, int green, int blue) => new Color(unchecked((int)(0xFF000000 | (uint)(red << 16 | green << 8 | blue))));
-		public int ToArgb() => unchecked((int)argb);
 		public override string ToString() => $"#{argb:X8}";
 	}
 
@@ -132,13 +131,13 @@ namespace Android.Util
 
 	public class DisplayMetrics : Java.Lang.Object
 	{
-		public float Density { get; set; } = 1;
+		public float Density { get; } = 1;
 	}
 
-	public enum ComplexUnitType { Px = 0, Dip = 1, Sp = 2 }
+	public enum ComplexUnitType { Dip = 1 }
 
 	public class TypedValue : Java.Lang.Object
 	{
-		public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) => unit == ComplexUnitType.Px ? value : value * metrics.Density;
+		public static float ApplyDimension(ComplexUnitType unit, float value, DisplayMetrics metrics) => value * metrics.Density;
 	}
 }

@@ -33,7 +33,7 @@ namespace Android.OS
 	}
 
 	[Flags]
-	public enum WakeLockFlags { Partial = 1, Full = 26, AcquireCausesWakeup = 0x10000000, OnAfterRelease = 0x20000000 }
+	public enum WakeLockFlags { Full = 26, AcquireCausesWakeup = 0x10000000, OnAfterRelease = 0x20000000 }
 
 	public class PowerManager : Java.Lang.Object
 	{
@@ -71,12 +71,6 @@ namespace Android.Hardware
 
 	public class Sensor : Java.Lang.Object
 	{
-		internal Sensor(SensorType type)
-		{
-			Type = type;
-		}
-
-		public SensorType Type { get; }
 	}
 
 	public class SensorEvent : Java.Lang.Object
@@ -97,7 +91,7 @@ namespace Android.Hardware
 
 	public class SensorManager : Java.Lang.Object
 	{
-		public Sensor GetDefaultSensor(SensorType type) => new Sensor(type);
+		public Sensor GetDefaultSensor(SensorType type) => new Sensor();
 
 		public bool RegisterListener(ISensorEventListener listener, Sensor sensor, SensorDelay rateUs)
 		{
@@ -118,14 +112,6 @@ namespace Android.Net
 {
 	public class Uri : Java.Lang.Object
 	{
-		readonly string text;
-
-		internal Uri(string text)
-		{
-			this.text = text;
-		}
-
-		public override string ToString() => text;
 	}
 }
 
@@ -152,7 +138,7 @@ namespace Android.Media
 
 	public class RingtoneManager : Java.Lang.Object
 	{
-		public static Android.Net.Uri GetDefaultUri(RingtoneType type) => new Android.Net.Uri("content://settings/system/alarm_alert");
+		public static Android.Net.Uri GetDefaultUri(RingtoneType type) => new Android.Net.Uri();
 	}
 
 	public class AudioAttributes : Java.Lang.Object

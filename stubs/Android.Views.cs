@@ -46,9 +46,8 @@ namespace Android.Views
 		}
 
 		public View DecorView { get; }
-		public WindowManagerFlags Flags { get; private set; }
 
-		public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
+		public void AddFlags(WindowManagerFlags flags) { }
 	}
 
 	public class LayoutInflater : Java.Lang.Object
@@ -222,8 +221,6 @@ namespace Android.Widget
 
 	public class TextView : View
 	{
-		internal Color TextColor;
-
 		public TextView(Context context) : base(context) { }
 		public TextView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public TextView(Context context, IAttributeSet attrs, int defStyle) : base(context, attrs, defStyle) { }
@@ -234,7 +231,7 @@ namespace Android.Widget
 		public PaintFlags PaintFlags { get; set; }
 
 		public void SetTypeface(Typeface tf, TypefaceStyle style) => Typeface = tf;
-		public void SetTextColor(Color color) => TextColor = color;
+		public void SetTextColor(Color color) { }
 
 		protected override void OnDraw(Canvas canvas)
 		{

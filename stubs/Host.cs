@@ -83,7 +83,7 @@ namespace Android
 			Resources = new Resources(new AssetManager(Path.Combine(appFolder, "Assets")));
 			foreach (var file in Directory.GetFiles(Path.Combine(ResourceFolder, "values"), "*.xml"))
 				foreach (var e in XDocument.Load(file).Root.Elements())
-					Values[e.Name.LocalName + "/" + (string)e.Attribute("name")] = e.HasElements ? string.Join("\n", e.Elements().Select(i => i.Value)) : e.Value;
+					Values[e.Name.LocalName + "/" + (string)e.Attribute("name")] = e.Value;
 			SystemServices = new Dictionary<string, Java.Lang.Object>
 			{
 				[Context.AlarmService] = AlarmManager,

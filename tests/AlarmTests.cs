@@ -80,30 +80,30 @@ namespace Ubersleep.Tests
 		{
 			using var phone = new Phone(minutesAsSeconds: true);
 			phone.Set("snooze_duration", "60");
-			phone.Set("wakeup_challenge", "Bogus");
-			Assert.Contains("content: Press 5 seconds to stop\n", phone.Ring());
-			phone.Host.Touch(true);
-			phone.Host.Wait(2.2);
-			Assert.Contains("content: Press 3 seconds to stop\n", phone.Screen);
-			phone.Host.Touch(false);
-			phone.Host.Gesture(true);
-			Assert.Equal(UbersleepApp.AppState.Alarm, UbersleepApp.State);
-
-			phone.Host.Back();
-			phone.Host.Run(() => UbersleepApp.State = UbersleepApp.AppState.Startup);
-			phone.Set("wakeup_challenge", "FlipChallenge");
-			phone.Ring();
-			phone.Host.Sensor(0, 0, 9.8f);
-			phone.Host.Sensor(9.8f, 0, 0.5f);
-			phone.Host.Gesture(true);
-			Assert.Equal(UbersleepApp.AppState.Alarm, UbersleepApp.State);
-
-			phone.Host.Back();
-			phone.Host.Run(() => UbersleepApp.State = UbersleepApp.AppState.Startup);
-			phone.Set("wakeup_challenge", "TapChallenge");
-			phone.Ring();
-			phone.Host.Gesture(true);
-			Assert.Equal(UbersleepApp.AppState.Alarm, UbersleepApp.State);
+			void Refuses(string challenge, Action wrong)
+			{
+				phone.Set("wakeup_challenge", challenge);
+				phone.Ring();
+				wrong();
+				phone.Host.Gesture(true);
+				Assert.Equal(UbersleepApp.AppState.Alarm, UbersleepApp.State);
+				phone.Host.Back();
+				phone.Host.Run(() => UbersleepApp.State = UbersleepApp.AppState.Startup);
+			}
+			Refuses("Bogus", () =>
+			{
+				Assert.Contains("content: Press 5 seconds to stop\n", phone.Screen);
+				phone.Host.Touch(true);
+				phone.Host.Wait(2.2);
+				Assert.Contains("content: Press 3 seconds to stop\n", phone.Screen);
+				phone.Host.Touch(false);
+			});
+			Refuses("FlipChallenge", () =>
+			{
+				phone.Host.Sensor(0, 0, 9.8f);
+				phone.Host.Sensor(9.8f, 0, 0.5f);
+			});
+			Refuses("TapChallenge", () => { });
 		}
 	}
 }
