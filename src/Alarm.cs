@@ -28,9 +28,9 @@ namespace Ubersleep.Droid
         {
             CancelNotification();
 
-            // The alarm end is stored in UTC so OnReceive can measure lateness without local
-            // time-zone or daylight-saving shifts.
-            utcAlarmEnd = DateTime.Now.Add(duration).ToUniversalTime();
+            // The alarm end is counted in UTC, so a daylight-saving change during the sleep
+            // neither shifts the alarm nor the lateness that OnReceive measures.
+            utcAlarmEnd = DateTime.UtcNow.Add(duration);
             DateTime Jan1st1970 = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
             // AlarmClockInfo wants epoch milliseconds; for example, 1970-01-01 00:00:10 UTC gives
             // 10000.
@@ -48,7 +48,7 @@ namespace Ubersleep.Droid
             alarmManger.SetAlarmClock(
                 info,
                 timeoutReceiverIntent);
-            Report.Info("next wakeup in " + duration.ToString() + " which means we ring at " + DateTime.Now.Add(duration).ToString());
+            Report.Info("next wakeup in " + duration.ToString() + " which means we ring at " + utcAlarmEnd.ToLocalTime().ToString());
             Analytics.TrackEvent("wakeup scheduled", new Dictionary<string, string> { { "duration", duration.ToString() }, { "mode", UbersleepApp.Mode.ToString() } });
             if (!string.IsNullOrEmpty(notification))
             {

@@ -45,7 +45,7 @@ namespace Ubersleep.Droid
                 canvas.DrawText(i.ToString(), (0.02f + 0.96f * i / 24) * Width, 0.8f * Height, axisPaint);
             canvas.Save();
             canvas.Scale(0.96f * Width / 24, 0.1f * Height);
-            canvas.Translate(0.48f, 0.5f);
+            canvas.Translate(0.5f, 0.5f);
             // Only x 0–24 hours and rows 0–4 stay visible, so just today and four earlier days
             // show; hours before or after a row's day are cut off.
             canvas.ClipRect(new RectF(0, -0.5f, 24, 4.5f));

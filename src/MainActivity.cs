@@ -178,6 +178,11 @@ namespace Ubersleep.Droid {
 					while (nap < TimeSpan.Zero) {
 						nap += TimeSpan.FromHours(24);
 					}
+					if (UbersleepApp.Mode == UbersleepApp.AppMode.Clock) {
+						// The target is a wall-clock time: a daylight-saving change before it
+						// shortens or lengthens the real nap by its shift.
+						nap -= TimeZoneInfo.Local.GetUtcOffset(DateTime.Now + nap) - TimeZoneInfo.Local.GetUtcOffset(DateTime.Now);
+					}
 					nap = TimeSpan.FromMinutes(Math.Floor(nap.TotalMinutes));
 					if (We.Have.MinutesAsSeconds) {
 						// Uses only the minutes component (0–59), not the total, so 1 h 05 becomes
@@ -203,7 +208,7 @@ namespace Ubersleep.Droid {
 					if (isStart) {
 						// The positive button during countdown ends the nap early and records only
 						// the time elapsed so far.
-						History.UpdateLastDuration(ui.Time - ui.Countdown);
+						History.UpdateLastDuration(UbersleepApp.CurrentNap.Duration - ui.Countdown);
 						UbersleepApp.State = UbersleepApp.AppState.Startup;
 					}
 					if (isReset) {

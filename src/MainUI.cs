@@ -77,7 +77,7 @@ namespace Ubersleep.Droid {
 				UbersleepApp.Mode = UbersleepApp.AppMode.Clock;
 				// Duration to clock: the time of day when the nap would end. A result of exactly
 				// 24 h is kept as is, and only a larger one wraps.
-				timeOfDay = DateTime.Now + Time - DateTime.Today;
+				timeOfDay = (DateTime.UtcNow + Time).ToLocalTime() - DateTime.Today;
 				while (timeOfDay.TotalHours > 24) {
 					timeOfDay -= TimeSpan.FromHours(24);
 				}
@@ -91,6 +91,8 @@ namespace Ubersleep.Droid {
 				while (timeOfDay < TimeSpan.Zero) {
 					timeOfDay += TimeSpan.FromHours(24);
 				}
+				// A daylight-saving change before the target shortens or lengthens the nap by its shift.
+				timeOfDay -= TimeZoneInfo.Local.GetUtcOffset(DateTime.Now + timeOfDay) - TimeZoneInfo.Local.GetUtcOffset(DateTime.Now);
 				MainActivity.ModeButton.Text = "clock";
 			}
 			Time = TimeSpan.FromMinutes(Math.Floor(timeOfDay.TotalMinutes));
@@ -222,7 +224,7 @@ namespace Ubersleep.Droid {
 			// Refreshes the countdown five times a second, so the shown second changes close to
 			// the real boundary.
 			refreshUITimer.Repeat(TimeSpan.FromMilliseconds(200), () => {
-				Countdown = UbersleepApp.CurrentNap.End - DateTime.Now;
+				Countdown = UbersleepApp.CurrentNap.End.ToUniversalTime() - DateTime.UtcNow;
 			}, true);
 		}
 

@@ -25,7 +25,7 @@ namespace Ubersleep.Droid {
 
 		public DateTime End {
 			get {
-				return Start.Add(Duration);
+				return Start.ToUniversalTime().Add(Duration).ToLocalTime();
 			}
 		}
 

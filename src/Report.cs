@@ -18,8 +18,6 @@ namespace Ubersleep.Droid
 		public static void Error(string message)
 		{
 			Info($"*Error* {message} *Error*");
-			// An error wipes the stored log, including the error line just added.
-			storage.Put("infos", "");
 		}
 	}
 }

@@ -43,7 +43,7 @@ namespace Ubersleep.Droid
             // This opens the access settings screen and rechecks right away; the check stays false
             // until the user grants access and a later call is made.
             var context = MainActivity.Instance ?? Application.Context;
-            context.StartActivity(new Intent("android.settings.NOTIFICATION_POLICY_ACCESS_SETTINGS"));
+            context.StartActivity(new Intent("android.settings.NOTIFICATION_POLICY_ACCESS_SETTINGS").AddFlags(ActivityFlags.NewTask));
             return nm.IsNotificationPolicyAccessGranted;
         }
 

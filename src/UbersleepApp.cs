@@ -46,7 +46,7 @@ namespace Ubersleep.Droid
 			// Alarms and challenges do not outlive the app: a restored state gets them again.
 			if (state == AppState.Countdown)
 			{
-				Alarm.Set(CurrentNap.End - DateTime.Now, GetString(Resource.String.AlarmIsSet));
+				Alarm.Set(CurrentNap.End.ToUniversalTime() - DateTime.UtcNow, GetString(Resource.String.AlarmIsSet));
 			}
 			else if (state != AppState.Startup)
 			{

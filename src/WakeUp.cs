@@ -56,6 +56,8 @@ namespace Ubersleep.Droid
 			}
 			catch (Java.Lang.IllegalStateException) { }
 			mediaPlayer.Prepared -= PlayAudio;
+			// A looping player never completes, so it is released here.
+			mediaPlayer.Release();
 		}
 
 		private void PlayAudio(object sender, EventArgs args)
@@ -109,7 +111,7 @@ namespace Ubersleep.Droid
 				// by 100 ms until the pause reaches 3 s, so buzzes end near 1405 ms.
 				int vibrationDelay = 10000;
 				int strength = 5;
-				while (mediaPlayer != null && mediaPlayer.IsPlaying && running)
+				while (mediaPlayer != null && running)
 				{
 					Thread.Sleep(vibrationDelay);
 					if (!running)

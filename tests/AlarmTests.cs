@@ -25,15 +25,19 @@ namespace Ubersleep.Tests
 		{
 			using var phone = new Phone(minutesAsSeconds: true);
 			phone.Set("snooze_duration", "60");
-			phone.Host.Run(() => Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(UbersleepApp.Instance).Edit().PutBoolean("fade_in_checkbox", false).Commit());
-			Assert.Contains("ringtone playing at volume 1.00", phone.Ring());
-			phone.Host.Back();
-			Assert.DoesNotContain("ringtone", phone.Screen);
 			phone.Host.Run(() => Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(UbersleepApp.Instance).Edit().PutBoolean("play_alarm_checkbox", false).Commit());
-			phone.Host.Run(() => UbersleepApp.State = UbersleepApp.AppState.Startup);
 			var screen = phone.Ring();
 			Assert.Contains("== WakeUpActivity ==", screen);
 			Assert.DoesNotContain("ringtone", screen);
+			// Its own vibrations: the first after 10 s, the next 9.5 s later.
+			phone.Host.Wait(22);
+			Assert.Matches("vibrated [2-9]x", phone.Screen);
+			phone.Host.Back();
+			phone.Host.Run(() => Android.Preferences.PreferenceManager.GetDefaultSharedPreferences(UbersleepApp.Instance).Edit().PutBoolean("play_alarm_checkbox", true).PutBoolean("fade_in_checkbox", false).Commit());
+			phone.Host.Run(() => UbersleepApp.State = UbersleepApp.AppState.Startup);
+			Assert.Contains("ringtone playing at volume 1.00", phone.Ring());
+			phone.Host.Back();
+			Assert.DoesNotContain("ringtone", phone.Screen);
 		}
 
 		static void Passes(Phone phone, string challenge, string message, Action done)

@@ -1,8 +1,12 @@
 using System;
+using System.Buffers.Binary;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Android.Bluetooth;
 using Android.Media;
 using Android.Preferences;
+using PerpetualEngine.Storage;
 using Ubersleep.Droid;
 using Xunit;
 
@@ -64,6 +68,50 @@ namespace Ubersleep.Tests
 			phone.Click(wakeup.ToString("HHmm").Select(d => "button_" + d).ToArray());
 			phone.Click("btn_start");
 			Assert.Equal(TimeSpan.FromMinutes(24 * 60 - 50), UbersleepApp.CurrentNap.Duration);
+			phone.Click("btn_start");
+			Assert.InRange(Assert.Single(History.Naps).Duration.TotalSeconds, 0, 2);
+		}
+
+		[Fact]
+		public void NapOverADaylightSavingChange_RingsAfterItsRealLengthInBothModes()
+		{
+			// A zone file whose clocks go forward an hour in five minutes.
+			var zone = Path.GetTempFileName();
+			using (var file = new BinaryWriter(File.Create(zone)))
+			{
+				void Int(int value) => file.Write(BinaryPrimitives.ReverseEndianness(value));
+				file.Write("TZif"u8);
+				file.Write(new byte[16]);
+				foreach (var count in new[] { 0, 0, 0, 1, 2, 4 })
+					Int(count);
+				Int((int)DateTimeOffset.UtcNow.AddMinutes(5).ToUnixTimeSeconds());
+				file.Write(new byte[] { 1, 0, 0, 0, 0, 0, 0, 0, 0, 14, 16, 1, 2 });
+				file.Write("S\0D\0"u8);
+			}
+			var tz = Environment.GetEnvironmentVariable("TZ");
+			Environment.SetEnvironmentVariable("TZ", zone);
+			TimeZoneInfo.ClearCachedData();
+			try
+			{
+				using var phone = new Phone();
+				var wakeup = DateTime.UtcNow.AddMinutes(90).ToLocalTime();
+				var screen = phone.Click("button_1", "button_3", "button_0", "btn_start");
+				Assert.Contains($"countdown_info_text: Wakeup at {wakeup:HH:mm}\n", screen);
+				Assert.Contains("countdown_element_hours: 01 H\n", screen);
+				Assert.Contains($"-- alarm at {wakeup:HH:mm}", screen);
+				screen = phone.Click("btn_cancel", "mode_toggle");
+				Assert.Contains($"timer_element_hours: {wakeup:HH}\n", screen);
+				Assert.Contains($"timer_element_minutes: {wakeup:mm}\n", screen);
+				screen = phone.Click("btn_start");
+				Assert.Equal(TimeSpan.FromMinutes(90), UbersleepApp.CurrentNap.Duration);
+				Assert.Contains($"-- alarm at {wakeup:HH:mm}", screen);
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("TZ", tz);
+				TimeZoneInfo.ClearCachedData();
+				File.Delete(zone);
+			}
 		}
 
 		[Fact]
@@ -119,6 +167,22 @@ namespace Ubersleep.Tests
 			Assert.Equal(UbersleepApp.AppState.Snooze, UbersleepApp.State);
 			Assert.Contains("content: Press 5 seconds to stop\n", screen);
 			Assert.Contains("-- alarm at", screen);
+		}
+
+		[Fact]
+		public void Restart_AfterTheAlarmTimeRingsAtOnceAndKeepsTheLateAlarmInTheLog()
+		{
+			var first = new Phone(minutesAsSeconds: true);
+			first.Click("button_1", "btn_start");
+			first.Host.Stop();
+			Thread.Sleep(6500);
+
+			using var second = new Phone(first.Folder, true);
+			Assert.Equal(UbersleepApp.AppState.Alarm, UbersleepApp.State);
+			string log = null;
+			second.Host.Run(() => log = SimpleStorage.EditGroup("report").Get("infos"));
+			Assert.Contains("receiving alarm broadcast", log);
+			Assert.Contains("*Error* Time between alarm and actual receive was a bit longer than expected *Error*", log);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Text.RegularExpressions;
 using Ubersleep.Droid;
 using Xunit;
 
@@ -61,6 +62,8 @@ namespace Ubersleep.Tests
 			Assert.Contains("content: Swipe to stop\n", screen);
 
 			phone.Host.Gesture(true);
+			phone.Host.Wait(1.2);
+			Assert.Equal(1, Regex.Matches(phone.Screen, "Keep moving for").Count);
 			screen = phone.Click("btn_try_another_challenge");
 			Assert.Contains("content: Press 5 seconds to stop\n", screen);
 			Assert.DoesNotContain("btn_try_another_challenge", screen);

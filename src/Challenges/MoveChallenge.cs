@@ -14,11 +14,10 @@ namespace Ubersleep.Droid.Challenges
 		{
 			Message = instruction;
 			UbersleepApp.Instance.StartForegroundService(service);
-			// Handlers are added to static events and never removed, so they accumulate across
-			// starts.
-			MoveService.OnSuccess += onSuccess;
-			MoveService.OnFailure += onFailure;
-			MoveService.Countdown += p => 
+			// The static handlers are replaced, so an earlier start's callbacks and views are let go.
+			MoveService.OnSuccess = onSuccess;
+			MoveService.OnFailure = onFailure;
+			MoveService.Countdown = p => 
 			{
 				if (handler == null)
 					return;
