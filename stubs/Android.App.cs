@@ -210,7 +210,7 @@ namespace Android.App
 		}
 	}
 
-	public enum NotificationImportance { Low = 2, Default = 3, High = 4 }
+	public enum NotificationImportance { High = 4 }
 
 	public class NotificationChannel : Java.Lang.Object
 	{

@@ -154,9 +154,9 @@ namespace Android.Content
 
 namespace Android.Content.PM
 {
-	public enum LaunchMode { Multiple = 0, SingleTop = 1, SingleTask = 2, SingleInstance = 3 }
+	public enum LaunchMode { SingleInstance = 3 }
 
-	public enum ScreenOrientation { Unspecified = -1, Landscape = 0, Portrait = 1 }
+	public enum ScreenOrientation { Portrait = 1 }
 }
 
 namespace Android.Content.Res

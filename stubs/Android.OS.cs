@@ -65,9 +65,9 @@ namespace Android.Hardware
 {
 	public enum SensorType { Accelerometer = 1 }
 
-	public enum SensorDelay { Fastest = 0, Game = 1, Ui = 2, Normal = 3 }
+	public enum SensorDelay { Normal = 3 }
 
-	public enum SensorStatus { Unreliable = 0, AccuracyLow = 1, AccuracyMedium = 2, AccuracyHigh = 3 }
+	public enum SensorStatus { }
 
 	public class Sensor : Java.Lang.Object
 	{

@@ -14,7 +14,7 @@ namespace Android.Views
 {
 	public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
 
-	public enum MotionEventActions { Down = 0, Up = 1, Move = 2 }
+	public enum MotionEventActions { Down = 0, Up = 1 }
 
 	[Flags]
 	public enum WindowManagerFlags { AllowLockWhileScreenOn = 0x1, KeepScreenOn = 0x80, ShowWhenLocked = 0x80000, TurnScreenOn = 0x200000, DismissKeyguard = 0x400000 }
@@ -248,7 +248,7 @@ namespace Android.Widget
 		protected Button(IntPtr javaReference, JniHandleOwnership transfer) : base(javaReference, transfer) { }
 	}
 
-	public enum ToastLength { Short = 0, Long = 1 }
+	public enum ToastLength { Short = 0 }
 
 	public class Toast : Java.Lang.Object
 	{

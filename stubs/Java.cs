@@ -21,7 +21,7 @@ namespace Java.Lang
 
 namespace Android.Runtime
 {
-	public enum JniHandleOwnership { DoNotTransfer = 0, TransferLocalRef = 1, TransferGlobalRef = 2 }
+	public enum JniHandleOwnership { DoNotTransfer = 0 }
 
 	public static class ResourceIdManager
 	{
