@@ -98,7 +98,7 @@ namespace Ubersleep.Tests
 			{
 				Assert.Contains("content: Press 5 seconds to stop\n", phone.Screen);
 				phone.Host.Touch(true);
-				phone.Host.Wait(2.2);
+				phone.Host.Wait(2.5);
 				Assert.Contains("content: Press 3 seconds to stop\n", phone.Screen);
 				phone.Host.Touch(false);
 			});

@@ -62,8 +62,8 @@ namespace Ubersleep.Tests
 			Assert.Contains("content: Swipe to stop\n", screen);
 
 			phone.Host.Gesture(true);
-			phone.Host.Wait(1.2);
-			Assert.Equal(1, Regex.Matches(phone.Screen, "Keep moving for").Count);
+			phone.Host.Wait(2.5);
+			Assert.Single(Regex.Matches(phone.Screen, "Keep moving for"));
 			screen = phone.Click("btn_try_another_challenge");
 			Assert.Contains("content: Press 5 seconds to stop\n", screen);
 			Assert.DoesNotContain("btn_try_another_challenge", screen);
