@@ -15,7 +15,7 @@ namespace Ubersleep.Droid
         private static int notificationId = 666;
         private static DateTime utcAlarmEnd;
         private static PowerManager.WakeLock wakeLock;
-        private static AlarmManager alarmManger
+        private static AlarmManager alarmManager
         {
             get { return Application.Context.GetSystemService(Context.AlarmService) as AlarmManager; }
         }
@@ -45,7 +45,7 @@ namespace Ubersleep.Droid
             var info = new AlarmManager.AlarmClockInfo(
                 calculatedMillis,
                 PendingIntent.GetActivity(app, 2, new Intent(app, typeof(MainActivity)), PendingIntentFlags.CancelCurrent));
-            alarmManger.SetAlarmClock(
+            alarmManager.SetAlarmClock(
                 info,
                 timeoutReceiverIntent);
             Report.Info("next wakeup in " + duration.ToString() + " which means we ring at " + utcAlarmEnd.ToLocalTime().ToString());
@@ -62,9 +62,9 @@ namespace Ubersleep.Droid
         /// </summary>
         public static void Unset()
         {
-            if (alarmManger != null && timeoutReceiverIntent != null)
+            if (alarmManager != null && timeoutReceiverIntent != null)
             {
-                alarmManger.Cancel(timeoutReceiverIntent);
+                alarmManager.Cancel(timeoutReceiverIntent);
             }
             CancelNotification();
             ReleaseWakeLock();
