@@ -23,9 +23,9 @@ namespace Ubersleep.Droid {
 		protected override void OnResume() {
 			base.OnResume();
 			PreferenceManager.GetDefaultSharedPreferences(this).RegisterOnSharedPreferenceChangeListener(this);
-			EditTextPreference et = FindPreference("snooze_duration") as EditTextPreference;
+			EditTextPreference durationPreference = FindPreference("snooze_duration") as EditTextPreference;
 			// The stored value is a string, and "1" is shown when nothing has been saved.
-			et.Summary = PreferenceManager.GetDefaultSharedPreferences(this).GetString("snooze_duration", "1") + " min";
+			durationPreference.Summary = PreferenceManager.GetDefaultSharedPreferences(this).GetString("snooze_duration", "1") + " min";
 		}
 
 		protected override void OnPause() {

@@ -110,18 +110,18 @@ namespace Ubersleep.Droid
 				// Starts at a 10 s pause; each round shortens it by 0.5 s and lengthens the buzz
 				// by 100 ms until the pause reaches 3 s, so buzzes end near 1405 ms.
 				int vibrationDelay = 10000;
-				int strength = 5;
+				int vibrationDuration = 5;
 				while (mediaPlayer != null && running)
 				{
 					Thread.Sleep(vibrationDelay);
 					if (!running)
 						return;
 					if (vibrator != null)
-						vibrator.Vibrate(strength);
+						vibrator.Vibrate(vibrationDuration);
 					if (vibrationDelay > 3000)
 					{
 						vibrationDelay -= 500;
-						strength += 100;
+						vibrationDuration += 100;
 					}
 				}
 			});

@@ -17,13 +17,13 @@ namespace Ubersleep.Droid.Challenges
 			// The static handlers are replaced, so an earlier start's callbacks and views are let go.
 			MoveService.OnSuccess = onSuccess;
 			MoveService.OnFailure = onFailure;
-			MoveService.Countdown = p => 
+			MoveService.Countdown = seconds => 
 			{
 				if (handler == null)
 					return;
 				// Negative counts mean movement stopped and the alarm will return; zero clears the
 				// status line.
-				var status = System.Math.Sign(p) switch { -1 => $"Your device has stopped moving; maybe you dozed away again! New alarm goes off in {-p} seconds.", 1 => $"Keep moving for {p} more seconds!", _ => "" };
+				var status = System.Math.Sign(seconds) switch { -1 => $"Your device has stopped moving; maybe you dozed away again! New alarm goes off in {-seconds} seconds.", 1 => $"Keep moving for {seconds} more seconds!", _ => "" };
 				// Countdown runs on a background thread, so the view is changed through the
 				// handler.
 				handler.Post(() => layout.FindViewById<Android.Widget.TextView>(Resource.Id.content).Text = instruction + "\n" +  status);

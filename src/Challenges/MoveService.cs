@@ -17,7 +17,7 @@ namespace Ubersleep.Droid.Challenges
 		double previousMagnitude;
 		double[] previousDirection = null;
 		bool running;
-		public static Action<int> Countdown = e => { };
+		public static Action<int> Countdown = seconds => { };
 		public static Action OnSuccess = () => { };
 		public static Action OnFailure = () => { };
 

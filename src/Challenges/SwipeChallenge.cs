@@ -9,7 +9,7 @@ namespace Ubersleep.Droid.Challenges
 			base.StartChallenge(onSuccess, onFailure);
 			Message = "Swipe to stop";
 			// Any fling counts, whatever its direction or speed.
-			gestureDetector.Fling += (e, m, p, ad) => onSuccess();
+			gestureDetector.Fling += (e1, e2, velocityX, velocityY) => onSuccess();
 		}
 	}
 }
