@@ -132,13 +132,11 @@ namespace Ubersleep.Droid {
 
 		public TimeSpan Time {
 			get {
-				bool oldStyle = We.Have.MinutesAsSeconds;
 				int hours = timer_element_hours.GetValue();
 				int minutes = timer_element_minutes.GetValue();
 				return new TimeSpan(hours, minutes, 0);
 			}
 			set {
-				bool oldStyle = We.Have.MinutesAsSeconds;
 				// Days are folded into hours, so a 26 h value shows as 26 rather than 02.
 				timer_element_hours.SetValue(value.Hours + 24 * value.Days);
 				timer_element_minutes.SetValue(value.Minutes);

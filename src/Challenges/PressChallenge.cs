@@ -6,7 +6,7 @@ namespace Ubersleep.Droid.Challenges
 	public class PressChallenge : GestureChallenge
 	{
 		DateTime? startedPressing;
-		TimeSpan? PressDuration => startedPressing == null ? null : (TimeSpan?)(DateTime.Now - (DateTime)startedPressing);
+		TimeSpan? PressDuration => startedPressing == null ? null : DateTime.Now - (DateTime)startedPressing;
 		/// <summary>
 		/// Ticks each second while pressed to update the remaining time shown.
 		/// </summary>
