@@ -144,7 +144,7 @@ namespace Ubersleep.Droid {
 		}
 
 		private void ButtonPressed(object sender, EventArgs e) {
-			Vibrator vibrator = GetSystemService("vibrator") as Vibrator;
+			Vibrator vibrator = GetSystemService(VibratorService) as Vibrator;
 			vibrator.Vibrate(10);
 
 			bool isStart = (sender as Button).Id == Resource.Id.btn_start;

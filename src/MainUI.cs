@@ -69,7 +69,7 @@ namespace Ubersleep.Droid {
 				return;
 			}
 
-			Vibrator vibrator = UbersleepApp.Instance.GetSystemService("vibrator") as Vibrator;
+			Vibrator vibrator = UbersleepApp.Instance.GetSystemService(Context.VibratorService) as Vibrator;
 			vibrator.Vibrate(10);
 
 			TimeSpan timeOfDay;
